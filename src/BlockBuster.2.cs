@@ -330,7 +330,8 @@ namespace BlockBuster
                 screenText.AppendLine();
             }
 
-            Console.Write(screenText);
+            // Empty cells are still '\0'; a terminal drops those, so they are written as spaces.
+            Console.Write(screenText.Replace('\0', ' '));
         }
 
         public static void ExecuteGameLoopIteration(int postRenderSleepMilliseconds = 0)
