@@ -273,6 +273,10 @@ namespace BlockBuster
             Engine.RemoveDestroyedStaticObjects(staticObjects);
             Engine.RemoveDestroyedMovingObjects(movingObjects);
             Engine.RemoveDestroyedGameObjects(allObjects);
+            foreach (Ball ball in balls.Where(ball => ball.IsDestroyed()).ToList())
+            {
+                balls.Remove(ball);
+            }
         }
 
         public static void AddObject(GameObject obj)

@@ -35,10 +35,10 @@ namespace BlockBuster
 
         public override bool Equals(object obj)
         {
-            // A non-MatrixCoords argument makes that null, and the next line then throws.
+            // A null or non-MatrixCoords argument makes that null, and is never equal.
             MatrixCoords that = obj as MatrixCoords;
 
-            return this.Row == that.Row && this.Col == that.Col;
+            return that != null && this.Row == that.Row && this.Col == that.Col;
         }
     }
 }
