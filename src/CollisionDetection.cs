@@ -101,24 +101,24 @@ namespace BlockBuster
                 MatrixCoords movingObjMoveStep = movingObj.MoveStep;
 
                 ICollection<MatrixCoords> otherObjCollisionPositions = otherObj.GetCollisionPositions();
-                ICollection<MatrixCoords> movingObjCollisionPositionsWithCatchUp = movingObj.GetCollisionPositions();
+                ICollection<MatrixCoords> movingObjCurrentCollisionPositions = movingObj.GetCollisionPositions();
 
                 // Each collision position of the moving object is shifted by the vertical
                 // and by the horizontal part of its move step
                 List<MatrixCoords> movingObjCollisionPositions = new List<MatrixCoords>();
-                foreach (MatrixCoords currMovingObjCollisionPosition in movingObjCollisionPositionsWithCatchUp)
+                foreach (MatrixCoords currMovingObjCollisionPosition in movingObjCurrentCollisionPositions)
                 {
                     movingObjCollisionPositions.Add(currMovingObjCollisionPosition + new MatrixCoords(movingObjMoveStep.Row, 0));
                     movingObjCollisionPositions.Add(currMovingObjCollisionPosition + new MatrixCoords(0, movingObjMoveStep.Col));
                 }
 
-                foreach (MatrixCoords close in movingObjCollisionPositions)
+                foreach (MatrixCoords movingObjCollisionPosition in movingObjCollisionPositions)
                 {
                     foreach (MatrixCoords otherObjCollisionPosition in otherObjCollisionPositions)
                     {
-                        if (close.Equals(otherObjCollisionPosition))
+                        if (movingObjCollisionPosition.Equals(otherObjCollisionPosition))
                         {
-                            collisionCoords.Add(close);
+                            collisionCoords.Add(movingObjCollisionPosition);
 
                             isCollisionPossible = true;
                         }
@@ -159,13 +159,13 @@ namespace BlockBuster
 
                 movingObjCollisionPositions.Add(new MatrixCoords(movingObjPos.Row + movingObjMoveStep.Row, movingObjPos.Col + movingObjMoveStep.Col));
 
-                foreach (MatrixCoords allow in movingObjCollisionPositions)
+                foreach (MatrixCoords movingObjCollisionPosition in movingObjCollisionPositions)
                 {
                     foreach (MatrixCoords otherObjCollisionPosition in otherObjCollisionPositions)
                     {
-                        if (allow.Equals(otherObjCollisionPosition))
+                        if (movingObjCollisionPosition.Equals(otherObjCollisionPosition))
                         {
-                            collisionCoords.Add(allow);
+                            collisionCoords.Add(movingObjCollisionPosition);
 
                             isCollisionPossible = true;
                         }
@@ -265,7 +265,7 @@ namespace BlockBuster
             List<MatrixCoords> collisionCoords;
             // Indexed by the enumeration order of movingObjects, which both loops rely on being
             // the same.
-            bool[] isAirthCollisionAchived = new bool[movingObjects.Count];
+            bool[] isStraightCollisionAchieved = new bool[movingObjects.Count];
 
             int mvI = 0;
             // A moving object is flagged once it has a straight hit with any static object.
@@ -277,7 +277,7 @@ namespace BlockBuster
                     {
                         collisionPairs.Add(new CollisionPair(movingObj, staticObj, collisionCoords));
 
-                        isAirthCollisionAchived[mvI] = true;
+                        isStraightCollisionAchieved[mvI] = true;
                     }
                 }
 
@@ -291,7 +291,7 @@ namespace BlockBuster
                 {
                     // Diagonal collisions are checked only without a straight one
                     if (
-                        !isAirthCollisionAchived[mvI] &&
+                        !isStraightCollisionAchieved[mvI] &&
                         OnDiagonalCollisionCourse(movingObj, staticObj, out collisionCoords)
                     )
                     {
@@ -310,7 +310,7 @@ namespace BlockBuster
         private static void GetMovingObjectsCollisionPairs(ICollection<MovingObject> movingObjects, HashSet<CollisionPair> collisionPairs)
         {
             // Marks moving objects that already have a straight collision
-            bool[] isAirthCollisionAchived = new bool[movingObjects.Count];
+            bool[] isStraightCollisionAchieved = new bool[movingObjects.Count];
             List<MatrixCoords> collisionCoords;
 
             int mvI = 0;
@@ -327,7 +327,7 @@ namespace BlockBuster
                         collisionPairs.Add(new CollisionPair(firstMovingObj, secondMovingObj, collisionCoords));
 
                         // The flag goes on the object whose step caused the straight hit.
-                        isAirthCollisionAchived[mvI] = true;
+                        isStraightCollisionAchieved[mvI] = true;
                     }
 
                     if (
@@ -337,7 +337,7 @@ namespace BlockBuster
                     {
                         collisionPairs.Add(new CollisionPair(firstMovingObj, secondMovingObj, collisionCoords));
 
-                        isAirthCollisionAchived[scMvI] = true;
+                        isStraightCollisionAchieved[scMvI] = true;
                     }
 
                     scMvI++;
@@ -354,7 +354,7 @@ namespace BlockBuster
                 {
                     // Diagonal collisions are checked only without a straight one
                     if (
-                        !isAirthCollisionAchived[mvI] &&
+                        !isStraightCollisionAchieved[mvI] &&
                         mvI != scMvI &&
                         OnDiagonalCollisionCourse(firstMovingObj, secondMovingObj, out collisionCoords)
                     )
@@ -363,7 +363,7 @@ namespace BlockBuster
                     }
                     // Same check with the roles of the objects swapped
                     if (
-                        !isAirthCollisionAchived[scMvI] &&
+                        !isStraightCollisionAchieved[scMvI] &&
                         mvI != scMvI &&
                         OnDiagonalCollisionCourse(secondMovingObj, firstMovingObj, out collisionCoords)
                     )

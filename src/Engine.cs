@@ -302,7 +302,7 @@ namespace BlockBuster
         public static void Render()
         {
             //2d char array for rendering characters 
-            char[,] gameThreatMatrix = new char[WORLD_ROWS, WORLD_COLS];
+            char[,] gameFieldMatrix = new char[WORLD_ROWS, WORLD_COLS];
 
             //fill the matrix with the current characters
             foreach (GameObject gameObject in allObjects)
@@ -315,7 +315,7 @@ namespace BlockBuster
                     {
                         foreach (Visual visual in visuals)
                         {
-                            gameThreatMatrix[visual.Position.Row, visual.Position.Col] = visual.Character;
+                            gameFieldMatrix[visual.Position.Row, visual.Position.Col] = visual.Character;
                         }
                     }
                 }
@@ -329,7 +329,7 @@ namespace BlockBuster
             {
                 for (int col = 0; col < WORLD_COLS; col++)
                 {
-                    screenText.Append(gameThreatMatrix[row, col]);
+                    screenText.Append(gameFieldMatrix[row, col]);
                 }
                 screenText.AppendLine();
             }
