@@ -12,7 +12,7 @@ namespace BlockBuster
     {
         private const int MAX_COLLISION_MASKS_COUNT = 64; // bits in ulong
         private const int DEFAULT_COLLISION_MASK_INDEX = 0;
-        private const ulong MASK_COLLIDE_WITH_ALL = 0xFFFFFFFFUL;
+        private const ulong MASK_COLLIDE_WITH_ALL = ulong.MaxValue;
         private const ulong MASK_COLLIDE_WITH_NONE = 0;
 
         private static List<ulong> collisionMasks;
@@ -71,7 +71,7 @@ namespace BlockBuster
         /// </summary>
         public static ulong GetMaskCollideWithAll()
         {
-            return ulong.MaxValue;
+            return MASK_COLLIDE_WITH_ALL;
         }
 
         public static ulong GetMaskCollideWithNone()
