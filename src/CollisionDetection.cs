@@ -41,14 +41,12 @@ namespace BlockBuster
                 throw new InvalidOperationException("Maximum number of collision masks (64) reached, no next collision mask is available");
             }
 
-            ulong collision_mask;
             // The shift is done on a ulong so bits 32 to 63 can be produced.
-            ulong one = 1;
-            collision_mask = one << collisionMasks.Count;
+            ulong collisionMask = 1UL << collisionMasks.Count;
 
-            collisionMasks.Add(collision_mask);
+            collisionMasks.Add(collisionMask);
 
-            return collision_mask;
+            return collisionMask;
         }
 
         public static int GetCollisionMasksCount ()
@@ -97,7 +95,6 @@ namespace BlockBuster
 
                 bool isCollisionPossible = false;
 
-                MatrixCoords movingObjPos = movingObj.Position;
                 MatrixCoords movingObjMoveStep = movingObj.MoveStep;
 
                 ICollection<MatrixCoords> otherObjCollisionPositions = otherObj.GetCollisionPositions();

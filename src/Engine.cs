@@ -259,7 +259,7 @@ namespace BlockBuster
                // Objects whose position lies outside the 0..WORLD_ROWS-1 by 0..WORLD_COLS-1 grid
                // are destroyed here, so Render never indexes the char matrix out of range for an
                // object's own position.
-               if(position.Row < 0 || obj.Position.Row >= WORLD_ROWS || position.Col < 0 || position.Col >= WORLD_COLS){
+               if(position.Row < 0 || position.Row >= WORLD_ROWS || position.Col < 0 || position.Col >= WORLD_COLS){
                    obj.Destroy();
                }                    
             }

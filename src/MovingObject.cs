@@ -80,20 +80,20 @@ namespace BlockBuster
         public void ChangeMoveStep (MatrixCoords newMoveStep)
         {
             this.MoveStep = new MatrixCoords(newMoveStep.Row, newMoveStep.Col);
-            if (!(this.MoveStep.Row >= -1))
+            if (this.MoveStep.Row < -1)
             {
                 this.MoveStep.Row = -1;
             }
-            if (!(this.MoveStep.Row <= 1))
+            if (this.MoveStep.Row > 1)
             {
                 this.MoveStep.Row = 1;
             }
 
-            if (!(this.MoveStep.Col >= -1))
+            if (this.MoveStep.Col < -1)
             {
                 this.MoveStep.Col = -1;
             }
-            if (!(this.MoveStep.Col <= 1))
+            if (this.MoveStep.Col > 1)
             {
                 this.MoveStep.Col = 1;
             }
