@@ -3,7 +3,7 @@ namespace BlockBuster
     class BlockBuster
     {
         /// <summary>
-        /// Runs game steps forever; the argument is passed to each iteration unchanged.
+        /// Runs game steps forever, waiting 200 ms after each frame is drawn.
         /// </summary>
         static void Main(string[] args)
         {

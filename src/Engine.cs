@@ -135,7 +135,7 @@ namespace BlockBuster
                 switch (userInput.Key)
                 {
                     case ConsoleKey.LeftArrow:
-                        // With the racket 7 wide centred at col 30 the left edge is col 30 - 7 =
+                        // With radius 7 and the centre at col 30 the left edge is col 30 - 7 =
                         // 23; moving is allowed only while that edge is past col 1, so the racket
                         // never goes over the left wall at col 0.
                         if (playerRacket.Position.Col - playerRacket.Radius > 1)
